@@ -1,0 +1,9 @@
+/// <summary>
+/// Unknown is first, so it is the default value.
+/// </summary>
+public enum NativeMessageType
+{
+    Unknown,
+    Message,
+    ImageMessage
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StoreProduct 
+{
+	public string appID;
+	public string[] itemID;
+}
