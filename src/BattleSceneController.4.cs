@@ -51,7 +51,17 @@ public partial class BattleSceneController : SceneController {
 	/// <param name="rotation">ターゲット初期角度</param>
 	public override void DeployFlyingTarget(Global.FlyingTargetTypes targetType, Vector3 position, Quaternion rotation)
 	{
-
+		// A parked clay of the same type is reused; otherwise a new one is made from the prefab.
+		FlyingTargetController flyingTargetController = null;
+		foreach ( FlyingTargetController controller in Global.nomineeFlyingTargetControllerList ) {
+			if ( targetType == controller.targetType ) { flyingTargetController = controller; break; }
+		}
+		Global.nomineeFlyingTargetControllerList.Remove(flyingTargetController);
+		if ( flyingTargetController == null ) {
+			flyingTargetController = (Instantiate(flyingTargetPrefab, position, rotation) as GameObject).GetComponent<FlyingTargetController>();
+		}
+		flyingTargetController.targetType = targetType;
+		flyingTargetController.Deploy(position,rotation);
 	}
 	
 	/// <summary>

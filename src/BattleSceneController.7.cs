@@ -387,9 +387,10 @@ public partial class BattleSceneController : SceneController {
 	
 	protected IEnumerator GameOverState()
 	{
+		Global.gameOverRewardMoney = GetStageRewardMoney();
 		// D2 pads the slot index, so slot 1 writes a key ending in 01.
 		PlayerPrefs.SetInt("last_weapon_detail_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), (int)Global.lastWeaponDetail);
-		PlayerPrefs.SetInt("current_weapon_detal_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), (int)Global.currentWeaponDetail);
+		PlayerPrefs.SetInt("current_weapon_detail_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), (int)Global.currentWeaponDetail);
 		
 		// The reward is added to the slot total before the panel is shown.
 		Global.totalMoneys[Global.currentSlotIdx] += Global.gameOverRewardMoney;

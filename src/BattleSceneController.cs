@@ -103,6 +103,7 @@ public partial class BattleSceneController : SceneController {
 	public GameObject normalTargetBoardPrefab;
 	public GameObject bonusTargetBoardPrefab;
 	public GameObject dangerTargetBoardPrefab;
+	public GameObject flyingTargetPrefab;
 	public GameObject coinItemPrefab;
 	public GameObject starShellWarheadPrefab;
 	public GameObject scorpionWarheadPrefab;

@@ -71,7 +71,7 @@ public class BillboardEffect : EffectController
 	{
         // Non-particle effects are added to Global.nomineeEffectControllerList before they are
         // deactivated.
-        if (effectType != EffectController.EntityType.PARTICLE)
+        if (entityType != EffectController.EntityType.PARTICLE)
         {
             Global.nomineeEffectControllerList.Add(this);
         }

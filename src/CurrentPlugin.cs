@@ -1,5 +1,5 @@
 public class CurrentPlugin
 {
-	public const StoreType storeType = StoreType.GOOGLE;
+	public const StoreType storeType = StoreType.PlayStore;
 	public const bool debugMode = false;
 }

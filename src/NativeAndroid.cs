@@ -20,7 +20,7 @@ public class NativeAndroid : NativeBase
     public override void Request(NativeParamBase param)
     {
     	Debug.Log("Android Request");
-        // Actions with no case here, such as Share or ReportScore, do nothing.
+        // Actions with no case here, such as Login or Logout, do nothing.
         switch (param._action)
         {
         case NativeAction.LoasdStore:

@@ -1,30 +1,6 @@
 using UnityEngine;
 
 /// <summary>
-/// Purchase entries reach NativeAndroid.Request, which sends each one a fixed order number. Actions
-/// without a case there are ignored.
-/// </summary>
-public enum NativeAction
-{
-    None,
-    SayHello,
-    Share,
-    InAppPurchaseGold1,
-    InAppPurchaseGold2,
-    InAppPurchaseGold3,
-    InAppPurchaseSuviveUnlock,
-    InAppPurchaseRevive,
-    InAppPurchaseGiftPack,
-    GetGoods,
-    LoasdStore,
-    MoreGame,
-    ShowGameCenter,
-    ReportScore,
-    Authenticate,
-    Rating
-}
-
-/// <summary>
 /// String keys for native parameters. Each value is spelled the same as its field name.
 /// </summary>
 public class NativeStringKey

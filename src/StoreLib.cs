@@ -167,7 +167,7 @@ public class StoreLib : MonoBehaviour
             return;
         }
 
-        if (storeIndex == (int)StoreType.GOOGLE)
+        if (storeIndex == (int)StoreType.PlayStore)
         {
             inApp.CallStatic("SetGooglePublicKey", new object[] { googleKey });
         }

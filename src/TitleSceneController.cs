@@ -193,7 +193,7 @@ public class TitleSceneController : SceneController
 
 	public override void OnDeviceBackButtonClicked()
 	{
-		
+		askQuitPanel.SetActiveRecursively(true);
 	}
 	
 	public void OnQuitYesButtonClicked()
