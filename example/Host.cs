@@ -99,7 +99,7 @@ public static class Host {
 
 	/// <summary>
 	/// A field or property of the scene controller, or of a game type such as Global.x, followed by
-	/// .member and [index] parts.
+	/// .member and [index] or [row,column] parts.
 	/// </summary>
 	public static object Resolve(string path) {
 		string[] parts = path.Replace("[", ".[").Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
@@ -108,7 +108,8 @@ public static class Host {
 		for (int i = staticType == null ? 0 : 1; i < parts.Length; i++) {
 			string part = parts[i];
 			if (part.StartsWith("[")) {
-				value = ((IList)value)[int.Parse(part.Trim('[', ']'))];
+				int[] index = part.Trim('[', ']').Split(',').Select(int.Parse).ToArray();
+				value = value is Array ? ((Array)value).GetValue(index) : ((IList)value)[index[0]];
 				continue;
 			}
 			Type type = value == null ? staticType : value.GetType();
@@ -137,7 +138,7 @@ public static class Host {
 		if (value is UISlider) return ((UISlider)value).Value.ToString("0.##", CultureInfo.InvariantCulture) + state;
 		if (value is PackedSprite) return "anim " + (((PackedSprite)value).CurrentAnim ?? "stopped") + " frame " + ((PackedSprite)value).CurrentFrame + state;
 		if (value is Transform) return ((Transform)value).position.ToString() + state;
-		if (value is Component) return value.GetType().Name + state;
+		if (value is Component) return value.GetType().Name + " at " + ((Component)value).transform.position + state;
 		if (value is string) return "\"" + value + "\"";
 		if (value is float) return ((float)value).ToString("0.###", CultureInfo.InvariantCulture);
 		if (value is IEnumerable) return "[" + string.Join(", ", ((IEnumerable)value).Cast<object>().Select(Describe)) + "]";

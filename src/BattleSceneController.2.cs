@@ -95,10 +95,9 @@ public partial class BattleSceneController : SceneController {
         Global.starShellDeployBasePosition = GameObject.FindGameObjectWithTag("StarShellDeployBasePoint").transform.position;
 		Global.nukeDeployPointTransform = GameObject.FindGameObjectWithTag("NukeDeployPoint").transform;
 		
-		// Trap shooting builds no background here. The obstacle lookup below then reads whatever
-		// stageBackground already holds.
+		// Trap shooting takes the battle stage as it is: no lightmap, fog or defense-line changes.
 		if (Global.currentStageInfo.stageType == Global.StageTypes.TrapShooting) {
-			
+			stageBackground = (GameObject)Instantiate(Resources.Load("StageBackgrounds/BattleStage"));
 		} else if (Global.currentStageInfo.stageType == Global.StageTypes.ShootingRange) {
 			RenderSettings.fog = false;
 			defenseLines[0].SetActiveRecursively(false);
