@@ -163,10 +163,11 @@ public class HeroController : MonoBehaviour {
 	protected static float RayDistance(Vector3 origin, Vector3 direction, Vector3 center, float radius) {
 		Vector3 toCenter = center - origin;
 		float along = Vector3.Dot(toCenter, direction);
-		if (along < 0f || (toCenter - direction * along).magnitude > radius) {
+		float miss = (toCenter - direction * along).magnitude;
+		if (along < 0f || miss > radius) {
 			return float.MaxValue;
 		}
-		return along;
+		return along - (float)System.Math.Sqrt(radius * radius - miss * miss);
 	}
 
 	public void ReloadAmmo() {
