@@ -86,7 +86,7 @@ public static class SceneData {
 		} else if (name == "flyingTargetPrefab") {
 			go.AddComponent<FlyingTargetController>();
 		} else if (name.StartsWith("flesh")) {
-			go.AddComponent<FleshController>();
+			go.AddComponent<FleshController>().fleshType = (Global.FleshTypes)System.Enum.Parse(typeof(Global.FleshTypes), name.Substring(5).Replace("Prefab", ""));
 		} else if (name == "supportExecuterPrefabs[0]") {
 			Executer(go, Global.WarheadTypes.BombingWarhead, 6);
 		} else if (name == "supportExecuterPrefabs[1]") {

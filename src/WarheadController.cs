@@ -15,7 +15,7 @@ public class WarheadController : MonoBehaviour {
 	// Per warhead type, in the order of Global.WarheadTypes.
 	private static readonly float[] speeds = { 60f, 90f, 60f, 40f, 40f, 10f, 40f, 30f };
 	private static readonly float[] damages = { 120f, 300f, 300f, 5000f, 10f, 0f, 8f, 30f };
-	private static readonly float[] radiuses = { 8f, 10f, 12f, 1000f, 5f, 0f, 5f, 8f };
+	private static readonly float[] radiuses = { 8f, 10f, 16f, 1000f, 5f, 0f, 5f, 8f };
 	private static readonly Global.EffectTypes[] effects = {
 		Global.EffectTypes.GrenadeExplosion, Global.EffectTypes.RocketExplosion, Global.EffectTypes.ExplosionSmall, Global.EffectTypes.NukeExplosion,
 		Global.EffectTypes.ExplosionSmall, Global.EffectTypes.FlashBang, Global.EffectTypes.ExplosionSmall, Global.EffectTypes.ExplosionSmall
