@@ -16,12 +16,17 @@ public static class Host {
 	public static void Start(string prefsPath) {
 		Engine.Reset(prefsPath);
 		foreach (Type type in game.GetTypes()) {
-			if (type.TypeInitializer != null && !type.ContainsGenericParameters) type.TypeInitializer.Invoke(null, null);
+			if (type.TypeInitializer != null && !type.ContainsGenericParameters) RunInitializer(type.TypeInitializer);
 		}
 		UnityEngine.Random.seed = 0;
 		Engine.SceneSetup = SceneData.Setup;
 		Engine.PlaceholderMade = SceneData.Placeholder;
 		Engine.LoadScene("InitializeScene");
+	}
+
+	/// <summary>Runs a static initializer again, as a new process would (reflection runs it once only).</summary>
+	static unsafe void RunInitializer(ConstructorInfo initializer) {
+		((delegate*<void>)initializer.MethodHandle.GetFunctionPointer())();
 	}
 
 	/// <summary>The current scene's controller, or null in a scene without one.</summary>

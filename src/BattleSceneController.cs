@@ -498,6 +498,31 @@ public partial class BattleSceneController : SceneController {
 			button.AddValueChangedDelegate(OnTrapSelectButtonClicked);	
 		}
 		
+		// Both slots load the weapons they saved; survival saves its full arsenal at a new game.
+		// 보유한 무기 로딩 처리하기
+		for (int row = 0; row < 6; row ++) {
+			for (int column = 0; column < 3; column ++) {
+				// The key is built from zero-padded indices, for example row 2, column 1, slot
+				// 0 gives "have_weapon_02_01_in_slot_00". A missing key reads as 0, so the
+				// weapon counts as not owned.
+				if (PlayerPrefs.GetInt("have_weapon_" + string.Format("{0:D2}", row) + "_" + string.Format("{0:D2}", column) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx)) != 0) {
+					Global.haveWeapons[row, column] = true;
+				} else {
+					Global.haveWeapons[row, column] = false;
+				}
+			}
+			// 무기의 종류만 불러옴. 실제 입력시에만 바뀜
+			Global.equippedWeaponLevels[row] = PlayerPrefs.GetInt("equip_weapon_level_" + string.Format("{0:D2}", row) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
+			Global.haveWeaponAmmoCounts[row] = PlayerPrefs.GetInt("have_weapon_ammo_count_" + string.Format("{0:D2}", row) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
+		}	
+		
+		// 무기 디테일 보유 정보 불러오기
+		for (int i = 0; i < 12; i ++) {
+			Global.haveWeaponDetails[i] = (PlayerPrefs.GetInt("have_weaponDetail_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx)) != 0);
+			Global.equippedWeaponDetails[i] = PlayerPrefs.GetInt("equip_weaponDetail_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
+			Global.haveWeaponDetailAmmoCounts[i] = PlayerPrefs.GetInt("have_weaponDetail_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
+		}
+		
 		// 출현하는 몬스터 버튼 표시
 		// 예상 플레이 시간, 스코어 패널에 표시할 내용들 정리
 		if (Global.currentSlotIdx == 1) {						// 서바이벌 모드 UI 표시 제어
@@ -547,29 +572,6 @@ public partial class BattleSceneController : SceneController {
 		} 
 		// 일반 스테이지
 		else {
-			// 보유한 무기 로딩 처리하기
-			for (int row = 0; row < 6; row ++) {
-				for (int column = 0; column < 3; column ++) {
-					// The key is built from zero-padded indices, for example row 2, column 1, slot
-					// 0 gives "have_weapon_02_01_in_slot_00". A missing key reads as 0, so the
-					// weapon counts as not owned.
-					if (PlayerPrefs.GetInt("have_weapon_" + string.Format("{0:D2}", row) + "_" + string.Format("{0:D2}", column) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx)) != 0) {
-						Global.haveWeapons[row, column] = true;
-					} else {
-						Global.haveWeapons[row, column] = false;
-					}
-				}
-				// 무기의 종류만 불러옴. 실제 입력시에만 바뀜
-				Global.equippedWeaponLevels[row] = PlayerPrefs.GetInt("equip_weapon_level_" + string.Format("{0:D2}", row) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
-				Global.haveWeaponAmmoCounts[row] = PlayerPrefs.GetInt("have_weapon_ammo_count_" + string.Format("{0:D2}", row) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
-			}	
-			
-			// 무기 디테일 보유 정보 불러오기
-			for (int i = 0; i < 12; i ++) {
-				Global.haveWeaponDetails[i] = (PlayerPrefs.GetInt("have_weaponDetail_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx)) != 0);
-				Global.equippedWeaponDetails[i] = PlayerPrefs.GetInt("equip_weaponDetail_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
-				Global.haveWeaponDetailAmmoCounts[i] = PlayerPrefs.GetInt("have_weaponDetail_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
-			}
 			
 			// 지원 항목 보유 정보 불러오기
 			for (int i = 0; i < 2; i ++) {
