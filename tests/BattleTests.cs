@@ -201,6 +201,7 @@ public class BattleTests : GameTest {
 		Global.battleSupportAmmoCounts[0] = 2;
 		Run("tap OnExitButtonClicked", "run 2");
 		Assert.Equal(2, PlayerPrefs.GetInt("have_support_ammo_count_00_in_slot_00"));
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("swipe_rate_sensitivity"));
 		Assert.Equal("SlotScene", Engine.sceneName);
 	}
 

@@ -105,6 +105,9 @@ public class UISlider : AutoSpriteControlBase
 	public float defaultValue;
 
 	public float Value { get { return value; } set { this.value = Mathf.Clamp01(value); } }
+
+	/// <summary>The slider starts at its default value.</summary>
+	void Awake() { Value = defaultValue; }
 }
 
 public class SpriteText : MonoBehaviour
