@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 /// <summary>
@@ -16,12 +17,26 @@ public static class Host {
 	public static void Start(string prefsPath) {
 		Engine.Reset(prefsPath);
 		foreach (Type type in game.GetTypes()) {
-			if (type.TypeInitializer != null && !type.ContainsGenericParameters) type.TypeInitializer.Invoke(null, null);
+			if (type.ContainsGenericParameters) continue;
+			// TypeInitializer.Invoke does not run an initializer that has already run, and fields with no
+			// initializer keep their value: every static field is cleared, then the initializer called directly.
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+			}
+			if (type.TypeInitializer != null) Rerun(type.TypeInitializer);
 		}
 		UnityEngine.Random.seed = 0;
 		Engine.SceneSetup = SceneData.Setup;
 		Engine.PlaceholderMade = SceneData.Placeholder;
 		Engine.LoadScene("InitializeScene");
+	}
+
+	static void Rerun(ConstructorInfo initializer) {
+		DynamicMethod call = new DynamicMethod("Rerun", null, Type.EmptyTypes, initializer.DeclaringType.Module, true);
+		ILGenerator il = call.GetILGenerator();
+		il.Emit(OpCodes.Call, initializer);
+		il.Emit(OpCodes.Ret);
+		call.Invoke(null, null);
 	}
 
 	/// <summary>The current scene's controller, or null in a scene without one.</summary>

@@ -60,6 +60,7 @@ public class NativeAndroid : NativeBase
 
     private void ShowGameCenter()
     {
+        Social.ShowLeaderboardUI();
     }
     private void AuthSocial()
     {

@@ -155,7 +155,7 @@ public class StoreLib : MonoBehaviour
 
 
 
-    private static AndroidJavaClass inApp = null;
+    private static AndroidJavaClass inApp = new AndroidJavaClass(AndroidClassName);
     private static bool bInit = false;
 
 
@@ -241,6 +241,7 @@ public class StoreLib : MonoBehaviour
 
     private static void ShowAdMob()
     {
+        inApp.CallStatic("ShowAdMob", new object[] { });
     }
 
     public static void SetGooglePublicKey(string key)
