@@ -16,7 +16,13 @@ public static class Host {
 	public static void Start(string prefsPath) {
 		Engine.Reset(prefsPath);
 		foreach (Type type in game.GetTypes()) {
-			if (type.TypeInitializer != null && !type.ContainsGenericParameters) RunInitializer(type.TypeInitializer);
+			if (type.ContainsGenericParameters) continue;
+			// Fields with no initializer keep their value, and reflection runs an initializer once
+			// only: every static field is cleared, then the initializer is called directly.
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+			}
+			if (type.TypeInitializer != null) RunInitializer(type.TypeInitializer);
 		}
 		UnityEngine.Random.seed = 0;
 		Engine.SceneSetup = SceneData.Setup;
@@ -24,7 +30,7 @@ public static class Host {
 		Engine.LoadScene("InitializeScene");
 	}
 
-	/// <summary>Runs a static initializer again, as a new process would (reflection runs it once only).</summary>
+	/// <summary>Runs a static initializer again, as a new process would.</summary>
 	static unsafe void RunInitializer(ConstructorInfo initializer) {
 		((delegate*<void>)initializer.MethodHandle.GetFunctionPointer())();
 	}
