@@ -458,7 +458,7 @@ public class SlotSceneController : SceneController {
 					}
 				}
 				for (int i = 0; i < 2; ++i) {
-					Global.haveTrapAmmoCounts[i] = Global.haveTrapAmmoCounts[i];
+					Global.haveTrapAmmoCounts[i] = Global.trapMaxAmmoCounts[i];
 					PlayerPrefs.SetInt("have_trap_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveTrapAmmoCounts[i]);
 				}
 				for (int i = 0; i < 2; ++i) {

@@ -131,6 +131,7 @@ public class SlotTests : GameTest {
 		Assert.Equal(40, PlayerPrefs.GetInt("have_weaponDetail_ammo_count_09_in_slot_01"));
 		Assert.Equal(5000, PlayerPrefs.GetInt("total_money_in_slot_01"));
 		Assert.Equal(300f, PlayerPrefs.GetFloat("remain_base_hp_in_slot_01"));
+		Assert.Equal(5, PlayerPrefs.GetInt("have_trap_ammo_count_01_in_slot_01"));
 		Run("run 3");
 		Assert.Equal("BattleScene", Engine.sceneName);
 	}
