@@ -321,6 +321,7 @@ public class SlotSceneController : SceneController {
 				deleteButtons[i].Hide(true);
 				deleteButtonLabels[i].Hide(true);
 				
+				slotButtons[i].Hide(false);
 				newGameTexts[i].Hide(false);
 			}
 		}
@@ -341,6 +342,8 @@ public class SlotSceneController : SceneController {
 	
 	public void OnDeleteYesButtonClicked() {
         		PlayerPrefs.DeleteKey("current_stage_idx_in_slot_" + string.Format("{0:D2}", selectedSlotIdx));
+			PlayerPrefs.DeleteKey("current_chapter_idx_in_slot_" + string.Format("{0:D2}", selectedSlotIdx));
+			Global.currentChapterIdxs[selectedSlotIdx] = 0;
 			PlayerPrefs.SetInt("restarted_flag", 1);
 			Global.soundManager.PlayFxSound(Global.soundManager.menuSound);
 			RefreshUI();

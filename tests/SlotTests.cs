@@ -137,6 +137,17 @@ public class SlotTests : GameTest {
 	}
 
 	[Fact]
+	public void DeletingAFinishedStoryStartsItAgainFromTheFirstChapter() {
+		SaveSlot(0, 1, 0);
+		ToSlots();
+		Run("tap deleteButtons[0]", "tap OnDeleteYesButtonClicked");
+		Assert.False(Field<UIButton>("slotButtons[0]").IsHidden());
+		Run("tap slotButtons[0]", "run 3");
+		Assert.Equal("BattleScene", Engine.sceneName);
+		Assert.Same(Global.chapterInfoList[0].stageInfoList[0], Global.currentStageInfo);
+	}
+
+	[Fact]
 	public void DeleteAsksThenNoKeepsAndYesClearsTheSlot() {
 		SaveSlot(0, 0, 3);
 		ToSlots();
