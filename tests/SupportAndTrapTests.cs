@@ -30,7 +30,9 @@ public class SupportAndTrapTests : GameTest {
 		Assert.True(Kills > 0);
 
 		Run("tap supportButtons[0]");
+		Battle.OnSupportButtonClicked(Battle.supportButtons[0]);
 		Assert.Equal(4, Global.battleSupportAmmoCounts[0]);
+		Assert.True(Logged("plays buttonErrorSound"));
 		Run("run 12");
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, Battle.supportButtons[0].controlState);
 	}
