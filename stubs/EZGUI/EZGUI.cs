@@ -142,6 +142,4 @@ public class UIScrollList : MonoBehaviour
 		items.Add(item);
 		item.transform.parent = transform;
 	}
-
-	public UIListItemContainer GetItem(int index) { return items[index]; }
 }

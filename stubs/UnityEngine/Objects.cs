@@ -50,7 +50,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
@@ -64,8 +63,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}
@@ -222,7 +219,6 @@ namespace UnityEngine
 			set { ownLocalRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * new Vector3(0, 0, 1); } }
 
 		/// <summary>Setting the parent keeps the world position and rotation, as in Unity.</summary>
@@ -256,8 +252,6 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
 
-		public void Translate(Vector3 translation) { position = position + translation; }
-
 		public Transform FindChild(string name)
 		{
 			foreach (Transform child in children)
@@ -266,8 +260,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public int childCount { get { return children.Count; } }
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}

@@ -11,24 +11,22 @@ namespace UnityEngine
 {
 	public sealed class Time
 	{
-		static double now, unscaledNow;
+		static double now;
 		internal static bool inFixedStep;
 
 		public static float timeScale { get; set; }
 		public static int frameCount { get; private set; }
 		public static float time { get { return (float)now; } }
-		public static float realtimeSinceStartup { get { return (float)unscaledNow; } }
 		public static float deltaTime { get { return inFixedStep ? Engine.FrameTime : Engine.FrameTime * timeScale; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
 		internal static double preciseTime { get { return now; } }
 
-		internal static void Reset() { now = unscaledNow = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { now = 0; frameCount = 0; timeScale = 1f; }
 
 		internal static void BeginFrame()
 		{
 			frameCount++;
 			now += Engine.FrameTime * timeScale;
-			unscaledNow += Engine.FrameTime;
 		}
 	}
 
@@ -52,7 +50,6 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; }
 		public static bool runInBackground { get; set; }
-		public static string loadedLevelName { get { return Engine.sceneName; } }
 
 		/// <summary>The scene switches at the end of the frame.</summary>
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }
