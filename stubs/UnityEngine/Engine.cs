@@ -354,7 +354,6 @@ namespace UnityEngine
 			{
 				if (go.transform.parent == null && !go.kept) DestroyObject(go);
 			}
-			methodCache.Clear();
 			sceneName = name;
 			Print("[Scene] " + name);
 			GameObject cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };

@@ -111,12 +111,9 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component
 		{
-			foreach (Component c in components)
-			{
-				if (c is T) return (T)c;
-			}
-			if (isPlaceholder && !typeof(T).IsAbstract) return (T)Engine.AddPlaceholderComponent(this, typeof(T));
-			return null;
+			Component found = FindComponent(typeof(T));
+			if (found == null && isPlaceholder && !typeof(T).IsAbstract) found = Engine.AddPlaceholderComponent(this, typeof(T));
+			return (T)found;
 		}
 
 		public T[] GetComponents<T>() where T : Component

@@ -215,7 +215,8 @@ namespace UnityEngine
 			{
 				foreach (GameObject go in Engine.SceneObjects)
 				{
-					if (go.tag == "MainCamera" && go.activeInHierarchy && go.FindComponent(typeof(Camera)) != null) return (Camera)go.FindComponent(typeof(Camera));
+					Camera camera = go.tag == "MainCamera" && go.activeInHierarchy ? (Camera)go.FindComponent(typeof(Camera)) : null;
+					if (camera != null) return camera;
 				}
 				return null;
 			}
