@@ -24,6 +24,11 @@ public static class SceneData {
 		battle.scoreTexts = new SpriteText[7];
 		battle.scoreLabels = new SpriteText[7];
 		battle.mainCamera = Camera.mainCamera;
+		// The buy panels open only when a support runs out.
+		battle.BuyBombPanel = new GameObject("BuyBombPanel");
+		battle.BuyBombPanel.SetActive(false);
+		battle.BuyNukePanel = new GameObject("BuyNukePanel");
+		battle.BuyNukePanel.SetActive(false);
 
 		Marker("FrontLinePoint", new Vector3(100, 0, 0));
 		Marker("StageOutUpperPoint", new Vector3(0, 80, 0));

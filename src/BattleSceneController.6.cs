@@ -302,15 +302,15 @@ public partial class BattleSceneController : SceneController
             iTween.FadeTo(readyText.gameObject, iTween.Hash("alpha", 0, "delay", ComboWaitTime, "time", 0.5f));
             yield return new WaitForSeconds(2.0f);
 
+            List<Global.FlyingTargetTypes> nomineeTargetTypeList = new List<Global.FlyingTargetTypes>(roundInfo.nomineeTargetTypeList);
             for(int shotIdx = 0; shotIdx < roundInfo.numberOfTimes; shotIdx++)
             {
-                // Each shot draws one type and removes it from the nominee list, so types are not
-                // repeated within a round. numberOfTimes must not exceed the list length. The
-                // removal also edits the shared stage info, so the list comes up shorter if the
-                // stage is played again.
-                int randomIdx = UnityEngine.Random.Range(0, roundInfo.nomineeTargetTypeList.Count);
-                Global.FlyingTargetTypes targetType = roundInfo.nomineeTargetTypeList[randomIdx];
-                roundInfo.nomineeTargetTypeList.RemoveAt(randomIdx);
+                // Each shot draws one type and removes it from this play's copy of the nominee list,
+                // so types are not repeated within a round. numberOfTimes must not exceed the list
+                // length. The stage info keeps its list for every later play.
+                int randomIdx = UnityEngine.Random.Range(0, nomineeTargetTypeList.Count);
+                Global.FlyingTargetTypes targetType = nomineeTargetTypeList[randomIdx];
+                nomineeTargetTypeList.RemoveAt(randomIdx);
                 Debug.Log(targetType);
 
                 // A coin flip picks the side of the first launch. When targetCountAtOnce is above

@@ -92,6 +92,9 @@ public partial class BattleSceneController : SceneController {
 	}
 
 	private int GetDefenseLinesHeld() {
+		if (Global.currentSlotIdx == 1 || (Global.currentStageInfo.stageType != Global.StageTypes.Normal && Global.currentStageInfo.stageType != Global.StageTypes.NightBattle)) {
+			return 0;
+		}
 		return (isFirstDefenseLineBroken ? 0 : 1) + (isSecondDefenseLineBroken ? 0 : 1);
 	}
 

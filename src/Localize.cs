@@ -52,7 +52,7 @@ public static class Localize {
 
 	public static string textTutorialAimAndShotEnemyText = "瞄准敌人并开火！";
 	public static string textTutorialReloadAndShotEnemyText = "装弹后继续射击敌人！";
-	public static string textTutorialTriggerTntText = "敌人靠近炸药时，射击引爆它！";
+	public static string textTutorialTriggerTntText = "敌人靠近炸药时，按下炸药按钮引爆它！";
 	public static string textTutorialCallBlockBusterText = "呼叫空中支援，投下巨型炸弹！";
 	public static string textTutorialChangeNextWeaponText = "切换到下一把武器。";
 	public static string textTutorialChangePreviousWeaponText = "切换回上一把武器。";

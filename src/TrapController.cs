@@ -9,7 +9,7 @@ public class TrapController : MonoBehaviour {
 	public Global.TrapTypes trapType;
 	public Global.CampTypes campType;
 	public float senseRadius = 10f;
-	public float blastRadius = 14f;
+	public float blastRadius = 15f;
 	protected bool isTriggered;
 
 	void Start() {

@@ -8,6 +8,8 @@ public class BattleSetupTests : GameTest {
 		Run("run 7");
 		BattleSceneController battle = Battle;
 		Assert.Equal(BattleSceneController.States.BoobyTrap, battle.state);
+		Assert.False(battle.BuyBombPanel.activeSelf);
+		Assert.False(battle.BuyNukePanel.activeSelf);
 		Assert.Same(Global.chapterInfoList[0].stageInfoList[7], Global.currentStageInfo);
 		Assert.Equal(300, Global.haveWeaponDetailAmmoCounts[0]);
 		Assert.Equal(new[] { 5, 3 }, Global.battleSupportAmmoCounts);

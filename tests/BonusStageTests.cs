@@ -16,9 +16,9 @@ public class BonusStageTests : GameTest {
 	}
 
 	[Fact]
-	public void TrapShootingLaunchesEachRoundsClaysAndCountsTheHits() {
+	public void TrapShootingLaunchesEachRoundsClaysAndCountsTheHitsOnEveryPlay() {
 		StartBattle(0, 9);
-		Run("run 6");
+		Run("run 20", "tap OnPauseButtonClicked", "tap OnRestartButtonClicked", "run 6");
 		Assert.Equal(BattleSceneController.States.TrapShooting, Battle.state);
 		Assert.False(Battle.readyText.IsHidden());
 		Run("run 2.1");
@@ -31,7 +31,8 @@ public class BonusStageTests : GameTest {
 		Assert.InRange(normal, 8, 16);
 		Assert.InRange(bonus, 1, 5);
 		Assert.Equal(normal + " / " + bonus + " / 0", Battle.scoreTexts[5].Text);
-		Assert.Equal("$" + (normal * 20 + bonus * 50 + 100), Battle.scoreTexts[6].Text);
+		Assert.Equal("0 / 2", Battle.scoreTexts[4].Text);
+		Assert.Equal("$" + (normal * 20 + bonus * 50), Battle.scoreTexts[6].Text);
 	}
 
 	[Fact]

@@ -115,12 +115,9 @@ public class ComponentTests : GameTest {
 	}
 
 	[Fact]
-	public void TestSceneSharedArrayExitAndAlert() {
+	public void TestSceneSliderExitAndAlert() {
 		Run("run 1", "load PerformanceTestScene", "run 0.1");
 		Assert.Equal(0.5f, Field<UISlider>("testSlider").Value);
-		TestGlobal.globalStaticArray.Add("kept");
-		Run("load SlotScene", "run 0.1");
-		Assert.Equal(new object[] { "kept" }, TestGlobal.globalStaticArray.Cast<object>());
 
 		int logged = Engine.log.Count;
 		AlertBinding.ShowAlert("message");

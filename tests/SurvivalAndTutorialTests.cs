@@ -23,6 +23,7 @@ public class SurvivalAndTutorialTests : GameTest {
 		Global.remainBaseHp = 0f;
 		Run("run 0.2");
 		Assert.Equal(BattleSceneController.States.Score, Battle.state);
+		Assert.Equal("0 / 2", Battle.scoreTexts[4].Text);
 		Assert.False(Battle.revivePanel.activeInHierarchy);
 		Assert.True(Battle.scorePanel.activeInHierarchy);
 		Assert.Equal(1, PlayerPrefs.GetInt("best_kills_count_in_slot_01"));
@@ -60,7 +61,11 @@ public class SurvivalAndTutorialTests : GameTest {
 		while (Global.enemyUnitControllerList.Count > 0) Fire(Global.enemyUnitControllerList[0]);
 		for (int i = 0; i < 30 && Battle.tutorialText.Text != Localize.textTutorialTriggerTntText; i++) Run("run 1");
 		Assert.Equal(0f, Time.timeScale);
-		Run("tap OnTntButtonClicked", "run 7");
+		UnitController tron = Global.enemyUnitControllerList[0];
+		float hp = tron.hp;
+		Run("tap OnTntButtonClicked", "run 0.1");
+		Assert.True(tron.hp < hp);
+		Run("run 7");
 		Assert.Equal(Localize.textTutorialCallBlockBusterText, Battle.tutorialText.Text);
 		Run("tap supportButtons[1]", "run 10.1");
 		Assert.Equal(Localize.textTutorialChangeNextWeaponText, Battle.tutorialText.Text);
