@@ -563,7 +563,7 @@ public partial class BattleSceneController : SceneController {
 	public void showNoMoney()
 	{
 		alertPanel.SetActiveRecursively(true);
-		alertText.Text = Localize.textBattleTrapNoMoreInstall;
+		alertText.Text = Localize.textBattleNoMoney;
 		alertOkText.Text = Localize.textAlertOK;
 		
 		Global.soundManager.PlayFxSound(Global.soundManager.buttonErrorSound);
@@ -582,8 +582,7 @@ public partial class BattleSceneController : SceneController {
 		if (appearedUnitsInCurrentStage[type]) {
 			_object.SetState(0);
 			BoxCollider _collider = _object.gameObject.GetComponent<BoxCollider>();
-			// ComboWaitTime is used here as the collider's width and height.
-			_collider.size = new Vector3(ComboWaitTime, ComboWaitTime, 1);
+			_collider.size = new Vector3(1.5f, 1.5f, 1);
 		} else {
 			_object.SetState(1);
 		}

@@ -269,7 +269,7 @@ public partial class BattleSceneController : SceneController {
 			warheadController.Deploy(position,rotation);
 		}		
 		// 弾頭送信
-		return warheadController.gameObject;
+		return warheadController != null ? warheadController.gameObject : null;
 	}
 
 	/// <summary>
@@ -493,8 +493,8 @@ public partial class BattleSceneController : SceneController {
 
 		switch ( shakeType ) {
 			case Global.ShakeTypes.Small: // 小
-				// Small shakes along z by ComboWaitTime for 0.2 seconds.
-				iTween.ShakePosition(mainCamera.gameObject, iTween.Hash("z", ComboWaitTime, "time", 0.2f));
+				// Small shakes along z by 1.5 units for 0.2 seconds.
+				iTween.ShakePosition(mainCamera.gameObject, iTween.Hash("z", 1.5f, "time", 0.2f));
 				break;
 			case Global.ShakeTypes.Big: // 大
 				// Big shakes along z by 2 units for 0.3 seconds. Other shake types leave the

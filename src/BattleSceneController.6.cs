@@ -770,7 +770,7 @@ public partial class BattleSceneController : SceneController
         PlayerPrefs.SetInt("is_tutorial_played", 1);
 
         tutorialArrows[6].Hide(true);
-        helpBattlePanels[1].SetActiveRecursively(false);
+        helpBattlePanels[2].SetActiveRecursively(false);
 
         yield return new WaitForSeconds(0.6f);
         tutorialText.Text = Localize.textTutorialGoodLuckText;

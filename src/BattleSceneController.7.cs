@@ -229,7 +229,7 @@ public partial class BattleSceneController : SceneController {
 
                         // Wave info list shuffle
                         for (int fromIdx=0; fromIdx<Global.currentStageInfo.waveInfoList.Count; fromIdx++) {
-                            int toIdx = Random.Range(fromIdx, Global.currentStageInfo.waveInfoList.Count-1);
+                            int toIdx = Random.Range(fromIdx, Global.currentStageInfo.waveInfoList.Count);
                             WaveInfo tempWave = Global.currentStageInfo.waveInfoList[fromIdx];
                             Global.currentStageInfo.waveInfoList[fromIdx] = Global.currentStageInfo.waveInfoList[toIdx];
                             Global.currentStageInfo.waveInfoList[toIdx] = tempWave;

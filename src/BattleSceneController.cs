@@ -532,15 +532,15 @@ public partial class BattleSceneController : SceneController {
 			Global.bestSurvivalTime = PlayerPrefs.GetFloat("best_survival_time", 0);		// 서바이벌 모드 기록 로딩
 			bestRecordLabel.Text = string.Format("最佳记录 :杀敌 {0}", Global.bestKillsCount[Global.currentSlotIdx]);
 
-			// 서바이벌 모드 스테이지 정보 조작. 현재 챕터의 20 ~ 79번 스테이지 정보를 슬롯1 전용 지원 스테이지 정보로 합침
+			// 서바이벌 모드 스테이지 정보 조작. 각 챕터의 20 ~ 79번 스테이지 정보를 슬롯1 전용 지원 스테이지 정보로 합침
 			Global.currentStageInfo = new StageInfo();
 			Global.currentStageInfo.title = "SURVIVAL";
 			Global.currentStageInfo.barrelCount = 1;
 			Global.currentStageInfo.defenseLineStep = 100;
 			Global.currentStageInfo.waveInfoList = new System.Collections.Generic.List<WaveInfo>();
 			for (int chapterIdx = 0; chapterIdx < Global.chapterInfoList.Count; chapterIdx++) {
-				System.Collections.Generic.List<StageInfo> stageInfoList = Global.chapterInfoList[Global.currentChapterIdxs[Global.currentSlotIdx]].stageInfoList;
-				// Stages 20 to 79 are read by index, so the chapter's stageInfoList must hold at
+				System.Collections.Generic.List<StageInfo> stageInfoList = Global.chapterInfoList[chapterIdx].stageInfoList;
+				// Stages 20 to 79 are read by index, so each chapter's stageInfoList must hold at
 				// least 80 entries or this throws.
 				for (int stageIdx = 20; stageIdx < 80; stageIdx ++) {
 					StageInfo stageInfo = stageInfoList[stageIdx];

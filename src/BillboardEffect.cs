@@ -123,9 +123,13 @@ public class BillboardEffect : EffectController
 					thisGameObject.SetActiveRecursively(false);
 					targetRenderer.enabled = false;
 				}
-				else
+				else if (onAnimEnd == EndActions.WorkOut)
 				{
 					WorkOut();
+				}
+				else
+				{
+					currentFrameIdx = endFrameIdx;
 				}
 			}
 			else

@@ -19,8 +19,10 @@ public class FadeEffectManager : MonoBehaviour {
 	
 	void OnGUI()
 	{
-		// At fadeSpeed 0.3, a full fade between 0 and 1 takes about 3.3 seconds.
-		alpha += fadeDir * fadeSpeed *Time.deltaTime;
+		// At fadeSpeed 0.3, a full fade between 0 and 1 takes about 3.3 seconds. OnGUI runs for
+		// several events a frame; only the repaint advances alpha.
+		if (Event.current.type == EventType.Repaint)
+			alpha += fadeDir * fadeSpeed *Time.deltaTime;
 
 		StopState();
 		
@@ -30,8 +32,6 @@ public class FadeEffectManager : MonoBehaviour {
 		GUI.color = temp;
 		GUI.depth  = drawDepth;
 		GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), fadeInTexture);
-		
-		GUI.Label(new Rect(0,0,1000,1000),"lalala");
     }
 	
 	void StopState()

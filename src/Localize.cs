@@ -40,6 +40,7 @@ public static class Localize {
 	public static string textBattleTrapNightForbidden = "夜间无法布置陷阱。";
 	public static string textBattleTrapNoAmmo = "陷阱数量不足。";
 	public static string textBattleTrapNoMoreInstall = "无法再布置更多陷阱。";
+	public static string textBattleNoMoney = "金币不足。";
 	public static string textBattleSurvivingRatio = "生存几率";
 	public static string textBattleCommentsUnknown = "敌情不明，小心应对。";
 	public static string textBattleCommentsNormal = "敌军数量一般，稳住阵地。";

@@ -367,7 +367,7 @@ public class SlotSceneController : SceneController {
 		Global.currentSlotIdx = selectedSlotIdx;
 		PlayerPrefs.SetInt("last_played_slot_idx",selectedSlotIdx);
 
-		if (PlayerPrefs.HasKey("current_stage_idx_in_slot_" + string.Format("{0:D2}", selectedSlotIdx)) || PlayerPrefs.HasKey("restarted_flag")) {
+		if (PlayerPrefs.HasKey("current_stage_idx_in_slot_" + string.Format("{0:D2}", selectedSlotIdx))) {
 			
 			if (Global.currentSlotIdx == 0 && Global.currentChapterIdxs[Global.currentSlotIdx] > 0) {
 				lockFilterButton.SetActiveRecursively(false);

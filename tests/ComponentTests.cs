@@ -86,7 +86,13 @@ public class ComponentTests : GameTest {
 	}
 
 	[Fact]
-	public void OneShotBillboardHidesOrWorksOutIntoTheReuseList() {
+	public void OneShotBillboardHidesOrWorksOutIntoTheReuseListOrHoldsItsLastCell() {
+		BillboardEffect held = Billboard(true, BillboardEffect.EndActions.DoNothing);
+		Run("run 0.7");
+		Assert.True(held.gameObject.activeSelf);
+		Assert.Equal(new Vector2(0.5f, 0f), held.offset);
+		Assert.Empty(Global.nomineeEffectControllerList);
+
 		BillboardEffect hidden = Billboard(true, BillboardEffect.EndActions.Hide);
 		Run("run 0.7");
 		Assert.False(hidden.gameObject.activeSelf);

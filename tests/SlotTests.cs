@@ -137,14 +137,16 @@ public class SlotTests : GameTest {
 	}
 
 	[Fact]
-	public void DeletingAFinishedStoryStartsItAgainFromTheFirstChapter() {
+	public void DeletingAFinishedStoryStartsANewGameFromTheFirstChapter() {
 		SaveSlot(0, 1, 0);
+		PlayerPrefs.SetInt("total_money_in_slot_00", 1234);
 		ToSlots();
 		Run("tap deleteButtons[0]", "tap OnDeleteYesButtonClicked");
 		Assert.False(Field<UIButton>("slotButtons[0]").IsHidden());
 		Run("tap slotButtons[0]", "run 3");
 		Assert.Equal("BattleScene", Engine.sceneName);
 		Assert.Same(Global.chapterInfoList[0].stageInfoList[0], Global.currentStageInfo);
+		Assert.Equal(0, Global.totalMoneys[0]);
 	}
 
 	[Fact]

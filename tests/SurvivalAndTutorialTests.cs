@@ -78,6 +78,7 @@ public class SurvivalAndTutorialTests : GameTest {
 		Assert.Equal(Localize.textTutorialGoodLuckText, Battle.tutorialText.Text);
 		Run("run 1");
 		Assert.Equal(BattleSceneController.States.Battle, Battle.state);
+		Assert.False(Battle.helpBattlePanels[2].activeSelf);
 
 		Run("tap OnRestartButtonClicked", "run 13");
 		Assert.Equal(BattleSceneController.States.Battle, Battle.state);

@@ -133,6 +133,9 @@ namespace UnityEngine
 			Broadcast("Update");
 			ResumeCoroutines(false);
 			Broadcast("LateUpdate");
+			Event.current.type = EventType.Layout;
+			Broadcast("OnGUI");
+			Event.current.type = EventType.Repaint;
 			Broadcast("OnGUI");
 			ResumeCoroutines(true);
 			Input.EndFrame();

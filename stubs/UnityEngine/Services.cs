@@ -259,7 +259,15 @@ namespace UnityEngine
 		public static int depth;
 
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void Label(Rect position, string text) { }
+	}
+
+	public enum EventType { Layout, Repaint }
+
+	/// <summary>The GUI event that OnGUI is called for: the host sends a layout, then a repaint, each frame.</summary>
+	public sealed class Event
+	{
+		public static Event current = new Event();
+		public EventType type;
 	}
 
 	public class GUIElement : Behaviour
