@@ -40,13 +40,13 @@ public partial class BattleSceneController : SceneController {
 		// 스테이지 상단 기록 표시 레이블 갱신을 위한 remain time.
 		float remainRecordTimeUpdateTime = 0.1F;
 		
-		float currentSurvialTime = 0;
+		float currentSurvivalTime = 0;
 		
 		while (state == States.Battle) {
-			// currentPlayTime is a field and keeps counting across revives; currentSurvialTime
+			// currentPlayTime is a field and keeps counting across revives; currentSurvivalTime
 			// restarts with each run of this state.
 			currentPlayTime += Time.deltaTime;
-			currentSurvialTime += Time.deltaTime;
+			currentSurvivalTime += Time.deltaTime;
 			
             unitCountText.text = "unit count : " + enemyControllerList.Count;
 			
@@ -236,7 +236,7 @@ public partial class BattleSceneController : SceneController {
                         }
 
 
-                        // On strage the index of back to zero
+                        // The reshuffled list plays again from index 0.
                         currentWaveIdx = 0;
                     }else if (enemyControllerList.Count==0) {
 						// The last enemy is gone; the battle lingers for ComboWaitTime before
@@ -303,20 +303,20 @@ public partial class BattleSceneController : SceneController {
 								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(unitSpawnForwardPointTransform.position.x, Random.Range(spiderSideSpawnBottomPointTransform.position.y, spiderSideSpawnTopPointTransform.position.y), spiderSideSpawnBottomPointTransform.position.z), unitSpawnForwardPointTransform.rotation );
 							}else if (unitTypeInCurrentWave == Global.UnitTypes.Bat) {
 								float randomPositionValue = Random.Range(unitAppearStartPositionZ, unitAppearEndPositionZ);
-								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(zFuncUnitSpawnLeftPoint(randomPositionValue), Random.Range(18F, 22F), randomPositionValue), unitSpawnForwardPointTransform.rotation );
+								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(UnitSpawnLeftXAtZ(randomPositionValue), Random.Range(18F, 22F), randomPositionValue), unitSpawnForwardPointTransform.rotation );
 							}else if (unitTypeInCurrentWave == Global.UnitTypes.Wizard) {
 								float randomPositionValue = Random.Range(unitSpawnBackwardPointTransform.position.z, unitSpawnForwardPointTransform.position.z);
-								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(zFuncUnitSpawnLeftPoint(randomPositionValue), 1F, randomPositionValue), unitSpawnForwardPointTransform.rotation );
+								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(UnitSpawnLeftXAtZ(randomPositionValue), 1F, randomPositionValue), unitSpawnForwardPointTransform.rotation );
 							}else if (unitTypeInCurrentWave == Global.UnitTypes.Zombie || unitTypeInCurrentWave == Global.UnitTypes.Warrior) {
 								float randomPositionValue = Random.Range(unitAppearStartPositionZ, unitAppearEndPositionZ);
-								float zPosition = zFuncUnitSpawnLeftPoint(randomPositionValue);
+								float spawnLeftX = UnitSpawnLeftXAtZ(randomPositionValue);
 								
 								// Zombies scatter up to 60 units past the spawn edge in x;
 								// warriors start on it.
-								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(unitTypeInCurrentWave == Global.UnitTypes.Zombie ? Random.Range(zPosition, zPosition + 60F) : zPosition, 0F, randomPositionValue), unitSpawnForwardPointTransform.rotation );
+								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(unitTypeInCurrentWave == Global.UnitTypes.Zombie ? Random.Range(spawnLeftX, spawnLeftX + 60F) : spawnLeftX, 0F, randomPositionValue), unitSpawnForwardPointTransform.rotation );
 							}else {
 								float randomPositionValue = Random.Range(unitSpawnBackwardPointTransform.position.z, unitSpawnForwardPointTransform.position.z);
-								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(zFuncUnitSpawnLeftPoint(randomPositionValue), 0F, randomPositionValue), unitSpawnForwardPointTransform.rotation );
+								DeployUnit( unitTypeInCurrentWave, unitLevelInCurrentWave, Global.CampTypes.Enemy, isElite, new Vector3(UnitSpawnLeftXAtZ(randomPositionValue), 0F, randomPositionValue), unitSpawnForwardPointTransform.rotation );
 							}
 						
 							remainWaveUnitCount--;
@@ -371,10 +371,10 @@ public partial class BattleSceneController : SceneController {
 		// Freezes Time.deltaTime, which pauses every timer in BattleState.
 		Time.timeScale = 0f;
     }
-    private float zFuncUnitSpawnLeftPoint(float z) {
-		return zFunc(unitSpawnForwardPointTransform.position, unitSpawnBackwardPointTransform.position, z);
+    private float UnitSpawnLeftXAtZ(float z) {
+		return LineXAtZ(unitSpawnForwardPointTransform.position, unitSpawnBackwardPointTransform.position, z);
 	}
-	private float zFunc(Vector3 forward, Vector3 backward, float z) {
+	private float LineXAtZ(Vector3 forward, Vector3 backward, float z) {
 		// Returns the x of the straight line through forward and backward in the x-z plane at
 		// depth z. For example, forward (0, _, 100) and backward (20, _, 0) give a = -0.2 and b =
 		// 20, so z = 50 maps to x = 10. The two points need different z, or the slope divides by

@@ -141,7 +141,7 @@ public partial class BattleSceneController : SceneController {
 			iTween.Stop(starShellButton.gameObject);
 			starShellButton.transform.localScale = new Vector3(1f, 1f, 1f);
 			
-			Global.soundManager.PlayFxSound(Global.soundManager.startShellShotSound);
+			Global.soundManager.PlayFxSound(Global.soundManager.starShellShotSound);
 		}
 		else {
 			Global.soundManager.PlayFxSound(Global.soundManager.buttonErrorSound);

@@ -644,26 +644,26 @@ public partial class BattleSceneController : SceneController
 		// it is 10. From 80 up, or in slot 1, there is no bonus and the hell comment is used. For
 		// example, a base of 12.5 at stage 45 shows 32.50%.
 		float survivingRatio = Random.Range (0f,20f);
-		int num = Global.currentStageIdxs[Global.currentSlotIdx];
-		string com = Localize.textBattleCommentsHell;
+		int stageIdx = Global.currentStageIdxs[Global.currentSlotIdx];
+		string comment = Localize.textBattleCommentsHell;
 		if(Global.currentSlotIdx != 1)
 		{
-			if (num < MaxTouchInputCount)
+			if (stageIdx < MaxTouchInputCount)
 			{
 				survivingRatio += 40f;
-				com = Localize.textBattleCommentsUnknown;
-			} else if(num < 40)
+				comment = Localize.textBattleCommentsUnknown;
+			} else if(stageIdx < 40)
 			{
 				survivingRatio += 30f;
-				com = Localize.textBattleCommentsNormal;
-			} else if(num < 60)
+				comment = Localize.textBattleCommentsNormal;
+			} else if(stageIdx < 60)
 			{
 				survivingRatio += 20f;
-				com = Localize.textBattleCommentsHard;
-			} else if(num < 80)
+				comment = Localize.textBattleCommentsHard;
+			} else if(stageIdx < 80)
 			{
 				survivingRatio += 10f;
-				com = Localize.textBattleCommentsHard;
+				comment = Localize.textBattleCommentsHard;
 			}
 		}
 		
@@ -678,10 +678,10 @@ public partial class BattleSceneController : SceneController
 			recommandLabel.Text = "夜视镜";
 		} else
 		{
-			warningLabel.Text = com;
+			warningLabel.Text = comment;
 			// In other stages, the first recommendation applies below stage 30 outside slot 1.
 			// Every other case gets the second.
-			if( num < 30 && Global.currentSlotIdx != 1)
+			if( stageIdx < 30 && Global.currentSlotIdx != 1)
 			{
 				
 				recommandLabel.Text = "突击步枪";

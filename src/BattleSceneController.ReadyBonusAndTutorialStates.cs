@@ -540,7 +540,7 @@ public partial class BattleSceneController : SceneController
 
             float randomZPosition = UnityEngine.Random.Range(unitSpawnBackwardPointTransform.position.z, unitSpawnForwardPointTransform.position.z);
             DeployUnit(Global.UnitTypes.Ghoul, 0, Global.CampTypes.Enemy, false,
-                new Vector3(zFuncUnitSpawnLeftPoint(randomZPosition) + (UnityEngine.Random.Range(0, 50)), 0, randomZPosition),
+                new Vector3(UnitSpawnLeftXAtZ(randomZPosition) + (UnityEngine.Random.Range(0, 50)), 0, randomZPosition),
                 unitSpawnForwardPointTransform.rotation);
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, ComboWaitTime));
         }
@@ -583,7 +583,7 @@ public partial class BattleSceneController : SceneController
         }
         tutorialArrows[1].Hide(true);
 
-        Debug.Log("wait until all enemies deaad");
+        Debug.Log("wait until all enemies dead");
         looping = true;
         while (looping)
         {
@@ -599,7 +599,7 @@ public partial class BattleSceneController : SceneController
         yield return new WaitForSeconds(0.7f);
 
         UnitController tron = DeployUnit(Global.UnitTypes.Tron, 1, Global.CampTypes.Enemy, false,
-            new Vector3(zFuncUnitSpawnLeftPoint(unitSpawnBackwardPointTransform.position.z + ((unitSpawnForwardPointTransform.position.z - unitSpawnBackwardPointTransform.position.z) * 0.5f)), 0, 0),
+            new Vector3(UnitSpawnLeftXAtZ(unitSpawnBackwardPointTransform.position.z + ((unitSpawnForwardPointTransform.position.z - unitSpawnBackwardPointTransform.position.z) * 0.5f)), 0, 0),
             unitSpawnForwardPointTransform.rotation);
 
         looping = true;
@@ -646,13 +646,13 @@ public partial class BattleSceneController : SceneController
         Time.timeScale = 1f;
 
         DeployUnit(Global.UnitTypes.Tron, 1, Global.CampTypes.Enemy, false,
-            new Vector3(zFuncUnitSpawnLeftPoint(unitSpawnBackwardPointTransform.position.z + ((unitSpawnForwardPointTransform.position.z - unitSpawnBackwardPointTransform.position.z) * 0.5f)), 0, 0),
+            new Vector3(UnitSpawnLeftXAtZ(unitSpawnBackwardPointTransform.position.z + ((unitSpawnForwardPointTransform.position.z - unitSpawnBackwardPointTransform.position.z) * 0.5f)), 0, 0),
             unitSpawnForwardPointTransform.rotation);
 
         yield return new WaitForSeconds(2.0f);
 
         DeployUnit(Global.UnitTypes.Tron, 1, Global.CampTypes.Enemy, false,
-            new Vector3(zFuncUnitSpawnLeftPoint(unitSpawnBackwardPointTransform.position.z + ((unitSpawnForwardPointTransform.position.z - unitSpawnBackwardPointTransform.position.z) * 0.5f)), 0, 0),
+            new Vector3(UnitSpawnLeftXAtZ(unitSpawnBackwardPointTransform.position.z + ((unitSpawnForwardPointTransform.position.z - unitSpawnBackwardPointTransform.position.z) * 0.5f)), 0, 0),
             unitSpawnForwardPointTransform.rotation);
 
         yield return new WaitForSeconds(4.0f);

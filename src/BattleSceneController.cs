@@ -322,7 +322,7 @@ public partial class BattleSceneController : SceneController {
 	protected float baseHpBarLength;
 	
 	// 업적과 리더보드 관련 인스턴스를 서버에 접하지 않고 불러오기위한 상태 정보 저장
-	private bool facebookPangeLinkClicked = false;
+	private bool facebookPageLinkClicked = false;
 	
 	// 터치 관련
 	protected int aimMoveCount;

@@ -19,12 +19,11 @@ public class NextBase : MonoBehaviour
 
     protected void NextState()
     {
-        var cutterType = GetType();
         // Looks up the non-public instance method named from the enum, such as Normal giving
         // NormalState, so every States value needs a matching method.
-        var cutterMethod = cutterType.GetMethod(state + "State", BindingFlags.NonPublic | BindingFlags.Instance);
+        var stateMethod = GetType().GetMethod(state + "State", BindingFlags.NonPublic | BindingFlags.Instance);
         // The returned method must produce an IEnumerator, or this cast throws.
-        StartCoroutine((IEnumerator)cutterMethod.Invoke(this, null));
+        StartCoroutine((IEnumerator)stateMethod.Invoke(this, null));
     }
 
     protected virtual IEnumerator NormalState()

@@ -5,7 +5,7 @@
 public enum NativeAction
 {
     Unknown,
-    LoasdStore,
+    LoadStore,
     InAppPurchaseGold1,
     InAppPurchaseGold2,
     InAppPurchaseGold3,

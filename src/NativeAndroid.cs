@@ -23,7 +23,7 @@ public class NativeAndroid : NativeBase
         // Actions with no case here, such as Login or Logout, do nothing.
         switch (param._action)
         {
-        case NativeAction.LoasdStore:
+        case NativeAction.LoadStore:
         	_activity.Call("Unity_Init");
         	break;
         // Purchase actions map to fixed order numbers 1 to 6, in the same order as the enum.

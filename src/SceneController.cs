@@ -7,11 +7,11 @@ using UnityEngine.SocialPlatforms;
 
 public class SceneController : MonoBehaviour
 {
-	protected enum SocicalToDoTypes
+	protected enum SocialToDoTypes
 	{
 		DoNothing,
 		ShowLeaderBoard,
-		ShowArchievements,
+		ShowAchievements,
 		
 		Count
 	}
@@ -26,7 +26,7 @@ public class SceneController : MonoBehaviour
 	public PackedSprite tipBackground;
 	public SpriteText tipText;
 	
-	protected SceneController.SocicalToDoTypes	socialTodo = SocicalToDoTypes.DoNothing;
+	protected SceneController.SocialToDoTypes	socialTodo = SocialToDoTypes.DoNothing;
 	
 	public GameObject	achievedPanel;
 	
@@ -44,9 +44,9 @@ public class SceneController : MonoBehaviour
 	{
 	}
 	
-	protected virtual void OnApplicationPause( bool x )
+	protected virtual void OnApplicationPause( bool pauseStatus )
     {
-		if ( !x )
+		if ( !pauseStatus )
 		{
 			Screen.SetResolution( 800, 480, true );
 		}
@@ -323,8 +323,8 @@ public class SceneController : MonoBehaviour
 	protected void NextState( string stateName )
 	{
 		string methodName = stateName + "State";
-		MethodInfo theMethod = GetType().GetMethod( methodName, BindingFlags.NonPublic | BindingFlags.Instance );
-		StartCoroutine( (IEnumerator)theMethod.Invoke(this, null) );
+		MethodInfo stateMethod = GetType().GetMethod( methodName, BindingFlags.NonPublic | BindingFlags.Instance );
+		StartCoroutine( (IEnumerator)stateMethod.Invoke(this, null) );
 	}
 
 	public virtual UnitController DeployUnit( Global.UnitTypes unitType, int level, Global.CampTypes campType, bool isElite,

@@ -62,7 +62,7 @@ public class SlotSceneController : SceneController {
 	SpriteText[] achievementProgressSpriteTextes = new SpriteText[22];
 	
 	public GameObject inAppLockFilter;
-	private bool facebookPangeLinkClicked;
+	private bool facebookPageLinkClicked;
 
     	public static string AndroidClassName = "com.zenlerix.Watchtower.CustomUnityPlayerActivity";
     	private void ExitGame(IUIObject obj)
@@ -227,7 +227,7 @@ public class SlotSceneController : SceneController {
 		for (int i = 0; i < 2; ++i) {
 			slotInformationPanels[i].SetActiveRecursively(true);
 			if (PlayerPrefs.HasKey("current_stage_idx_in_slot_" + string.Format("{0:D2}", i))) {
-				Debug.Log("aleady has key");
+				Debug.Log("already has key");
 				Global.currentChapterIdxs[i] = PlayerPrefs.GetInt("current_chapter_idx_in_slot_" + string.Format("{0:D2}", i));
 				Global.currentStageIdxs[i] = PlayerPrefs.GetInt("current_stage_idx_in_slot_" + string.Format("{0:D2}", i));
 				Global.totalPlayTimes[i] = PlayerPrefs.GetFloat("total_play_time_in_slot_" + string.Format("{0:D2}", i));
@@ -435,16 +435,16 @@ public class SlotSceneController : SceneController {
 				for (int i = 0; i < 12; ++i) {
 					Global.haveWeaponDetails[i] = true;
 					
-					int tempIdx1 = 0;
+					int weaponLevel = 0;
 					if(i>5)
-						tempIdx1=1;
+						weaponLevel=1;
 					if(i==9)
-						tempIdx1=2;
-					int tempIdx2 = i;
+						weaponLevel=2;
+					int weaponType = i;
 					if(i>5)
-						tempIdx2 = (i>=9) ? i-6 :i-5;
+						weaponType = (i>=9) ? i-6 :i-5;
 					
-					Global.haveWeaponDetailAmmoCounts[i] = Global.weaponMaxAmmoCounts[tempIdx2,tempIdx1];
+					Global.haveWeaponDetailAmmoCounts[i] = Global.weaponMaxAmmoCounts[weaponType,weaponLevel];
 					Global.equippedWeaponDetails[i] = 0;
 					PlayerPrefs.SetInt("have_weaponDetail_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveWeaponDetailAmmoCounts[i]);
 					
@@ -521,19 +521,19 @@ public class SlotSceneController : SceneController {
 				for (int i = 0; i < 12; ++i) {
 					Global.haveWeaponDetails[i] = false;
 
-					int tempIdx1 = 0;
+					int weaponLevel = 0;
 					if(i>5)
-						tempIdx1=1;
+						weaponLevel=1;
 					if(i==9)
-						tempIdx1=2;
+						weaponLevel=2;
 					
-					int tempIdx2 = i;
+					int weaponType = i;
 					if(i>5)
-						tempIdx2 = (i>=9) ? i-6 :i-5;
+						weaponType = (i>=9) ? i-6 :i-5;
 
 					if(i==0 || i==1){
 						Global.haveWeaponDetails[i] = true;
-						Global.haveWeaponDetailAmmoCounts[i] = Global.weaponMaxAmmoCounts[tempIdx2,tempIdx1];
+						Global.haveWeaponDetailAmmoCounts[i] = Global.weaponMaxAmmoCounts[weaponType,weaponLevel];
 						Global.equippedWeaponDetails[i] = 0;
 					}else{
 						Global.haveWeaponDetailAmmoCounts[i] = 0;
@@ -717,7 +717,7 @@ public class SlotSceneController : SceneController {
 	}
 	
 	private void InitFacebookPageLinkPanel() {
-		facebookPangeLinkClicked = false;
+		facebookPageLinkClicked = false;
 	}
 	
 	private void OpenFacebookPageLinkPanel() {
@@ -726,17 +726,17 @@ public class SlotSceneController : SceneController {
 	private void CloseFacebookPageLinkPanel() {
 	}
 	
-	protected override void OnApplicationPause(bool x) {
-		base.OnApplicationPause(x);
+	protected override void OnApplicationPause(bool pauseStatus) {
+		base.OnApplicationPause(pauseStatus);
 	}
 	
 	public void OnFacebookPageLinkVisitButtonClicked() {
-		facebookPangeLinkClicked = true;
+		facebookPageLinkClicked = true;
 		GoToFacebookPage();
 	}
 	
 	public void OnFacebookPageLinkCancelButtonClicked() {
-		facebookPangeLinkClicked = false;
+		facebookPageLinkClicked = false;
 		CloseFacebookPageLinkPanel();
 	}
     

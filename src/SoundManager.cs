@@ -23,7 +23,7 @@ public class SoundManager : MonoBehaviour {
 	public AudioClip buttonOkSound;
 	public AudioClip buttonErrorSound;
 	public AudioClip menuSound;
-	public AudioClip startShellShotSound;
+	public AudioClip starShellShotSound;
 	public AudioClip clayShotSound;
 
 	public void PlayBgm(BgmTypes bgmType) {

@@ -38,7 +38,7 @@ public class TitleSceneController : SceneController
 	/// Wires the more-games, about, exit-about and start buttons; Start calls this before
 	/// base.Start.
 	/// </summary>
-	void InitTest(){
+	void InitButtons(){
 		
 		buttonMoreGame.AddValueChangedDelegate(ButtonMoreGame);
 		
@@ -61,7 +61,7 @@ public class TitleSceneController : SceneController
 	void HideAboutGamePic(IUIObject obj){
 
 		Debug.Log("1");
-		Debug.Log("Hid AboutGame pCI");
+		Debug.Log("Hid AboutGame pic");
 		gAboutGamePic.SetActive(false);
 		ButtonEnableAll();
 	}
@@ -80,16 +80,16 @@ public class TitleSceneController : SceneController
 	void ButtonMoreGame(IUIObject obj){
 		// Both Java handles are disposed at the end of each using block, so every click looks them
 		// up again.
-		using (AndroidJavaClass _androidJCUtils = new AndroidJavaClass(AndroidClassName))
+		using (AndroidJavaClass activityClass = new AndroidJavaClass(AndroidClassName))
 		{
-			using (AndroidJavaObject _payObj = _androidJCUtils.GetStatic<AndroidJavaObject>("payWrapper"))
+			using (AndroidJavaObject payWrapper = activityClass.GetStatic<AndroidJavaObject>("payWrapper"))
 			{
-				_payObj.Call("Unity_MoreGame");
+				payWrapper.Call("Unity_MoreGame");
 			}
 		}
 	}
 	
-	void ShowTestButton(){
+	void ShowMoreGameButton(){
 		buttonMoreGame.gameObject.SetActive(true);
 	}
 
@@ -104,7 +104,7 @@ public class TitleSceneController : SceneController
 	/// </summary>
 	protected override IEnumerator Start()
 	{
-		InitTest();
+		InitButtons();
 		base.Start();
 		
 		UnloadUnusedAssets();
@@ -151,7 +151,7 @@ public class TitleSceneController : SceneController
 		
 		touchToStartText.Hide(false);
 		
-		ShowTestButton();
+		ShowMoreGameButton();
 	}
 	
 	/// <summary>

@@ -99,7 +99,7 @@ public class StoreTests : GameTest {
 	[Fact]
 	public void NativeRequestsReachThePayWrapperAndTheLeaderboard() {
 		NativeAndroid native = new NativeAndroid();
-		NativeAction[] actions = { NativeAction.LoasdStore, NativeAction.InAppPurchaseGold1, NativeAction.InAppPurchaseGold2,
+		NativeAction[] actions = { NativeAction.LoadStore, NativeAction.InAppPurchaseGold1, NativeAction.InAppPurchaseGold2,
 			NativeAction.InAppPurchaseGold3, NativeAction.InAppPurchaseSuviveUnlock, NativeAction.InAppPurchaseRevive,
 			NativeAction.InAppPurchaseGiftPack, NativeAction.MoreGame, NativeAction.Rating, NativeAction.Login, NativeAction.ShowGameCenter };
 		foreach (NativeAction action in actions) native.Request(new NativeParamBase(action));

@@ -92,7 +92,7 @@ public class SupportAndTrapTests : GameTest {
 		Assert.True(Global.isStarShellExist);
 		Assert.Equal((Color)Global.nightStarShellColor, Battle.unitMaterial.color);
 		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Battle.starShellButton.controlState);
-		Assert.True(Logged("plays startShellShotSound"));
+		Assert.True(Logged("plays starShellShotSound"));
 		Run("tap OnStarShellButtonClicked");
 		Assert.True(Logged("plays buttonErrorSound"));
 		Run("run 12");
