@@ -111,9 +111,9 @@ public partial class BattleSceneController : SceneController {
 			if (remainStarShellCoolTime > 0F) {
 				remainStarShellCoolTime -= Time.deltaTime;
 				
-				// Gauge frame is the remaining fraction of cooldown times 8. For example, 5 s left
-				// of 10 gives frame 4, counting down toward 0.
-				starShellCoolTimeGauge.SetCurFrame((int)((remainStarShellCoolTime * 8F) / Global.starShellCoolTime));
+				// Gauge frame is the remaining fraction of cooldown times CoolTimeGaugeStep (8). For
+				// example, 5 s left of 10 gives frame 4, counting down toward 0.
+				starShellCoolTimeGauge.SetCurFrame((int)((remainStarShellCoolTime * CoolTimeGaugeStep) / Global.starShellCoolTime));
 				
 				if (remainStarShellCoolTime <= 0F) {
 					starShellButton.SetControlState(UIButton.CONTROL_STATE.NORMAL);
@@ -148,7 +148,7 @@ public partial class BattleSceneController : SceneController {
 				if (remainSupportCoolTimes[supportType] > 0F) {
 					remainSupportCoolTimes[supportType] -= Time.deltaTime;
 					
-					supportCoolTimeGauges[supportType].SetCurFrame((int)((remainSupportCoolTimes[supportType] * 8F) / Global.supportCoolTimes[supportType]));
+					supportCoolTimeGauges[supportType].SetCurFrame((int)((remainSupportCoolTimes[supportType] * CoolTimeGaugeStep) / Global.supportCoolTimes[supportType]));
 					
 					if (remainSupportCoolTimes[supportType] <= 0F) {
 						supportButtons[supportType].SetControlState(UIButton.CONTROL_STATE.NORMAL);

@@ -192,10 +192,8 @@ public partial class BattleSceneController : SceneController {
 			return;
 		}
 				
-		// The 6 x 4 bounds must match the size of trapInstallMap, trapInstallTypeMap and
-		// trapInstallButtons.
-		for (int i = 0; i < 6; i++) {
-			for (int j = 0; j < 4; j++) {
+		for (int i = 0; i < TrapRowCount; i++) {
+			for (int j = 0; j < TrapColumnCount; j++) {
 				if (trapInstallMap[i, j] == true) {
 					// Grid cell (i, j) maps to a world position. x runs from -40 to 60 in steps of
 					// 20 as i goes 0..5. z sits 10, 30, 50 or 70 units in front of the backward
@@ -718,8 +716,8 @@ public partial class BattleSceneController : SceneController {
 		int mineSignIdx = 0;
 		int tntSignIdx = 0;
 		
-		for (int i = 0; i < 6; i++) {
-			for (int j = 0; j < 4; j++) {
+		for (int i = 0; i < TrapRowCount; i++) {
+			for (int j = 0; j < TrapColumnCount; j++) {
 				if (trapInstallMap[i, j] == true) {
 					if (trapInstallTypeMap[i, j] == Global.TrapTypes.Mine) {
 						// trapMineInstallSigns and trapTntInstallSigns must each hold at least as

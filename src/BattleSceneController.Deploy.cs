@@ -480,7 +480,7 @@ public partial class BattleSceneController : SceneController {
 		int weaponLevel  = getWeaponLevelFromDetail(weaponDetail);
 
 		// SMGは発射時揺れない様に
-		if ( weaponType == 1 ) {
+		if ( weaponType == (int)Global.WeaponTypes.SubMachineGun ) {
 			return;
 		}
 		// Any running shake is stopped first so it cannot keep offsetting the camera after its

@@ -401,7 +401,7 @@ public partial class BattleSceneController : SceneController
 
             for (int idx = 0; idx < targetTypeList.Count; idx++)
             {
-                int rowIdx = UnityEngine.Random.Range(0, 6);
+                int rowIdx = UnityEngine.Random.Range(0, ShootingRangeLineCount);
                 // The column range is taken from line 00, so every line must have at least that
                 // many appear points.
                 int colIdx = UnityEngine.Random.Range(0, targetBoardLine00AppearPoints.Length);

@@ -131,18 +131,18 @@ public partial class BattleSceneController : SceneController {
 			Global.zoomInMainCameraFieldOfView = Global.mainCameraBattleZoomInFieldOfViews[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
 			Global.zoomOutMainCameraFieldOfView = Global.mainCameraBattleZoomOutFieldOfViews[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
 			
-			for (int rowIdx = 0; rowIdx < 6; rowIdx++) {
-				for (int colIdx = 0; colIdx < 4; colIdx++) {
+			for (int rowIdx = 0; rowIdx < TrapRowCount; rowIdx++) {
+				for (int colIdx = 0; colIdx < TrapColumnCount; colIdx++) {
 					UIButton button = ((GameObject)Instantiate(trapInstallButtonPrefab, Vector3.zero, Quaternion.identity)).GetComponent<UIButton>();
 					button.renderCamera = uiCamera;
 					button.transform.parent = fieldGrid.transform;
 					// Cells are 1.95 units apart. Column 0 sits at x = -3.0 and column 3 at x =
 					// 2.85. Row 0 sits at y = 4.45 and row 5 at y = -5.3.
 					button.transform.localPosition = new Vector3(1.95f * colIdx - 3.0f, -1.95f * rowIdx + 4.45f, -1.0f);
-					// The cell index is packed as row * 4 + col, so the click handler recovers the
-					// cell with / 4 and % 4. Example: row 2, col 3 gives 11, and 11 / 4 = 2, 11 %
-					// 4 = 3. Changing the column count means changing all three places together.
-					button.data = rowIdx * 4 + colIdx;
+					// The cell index is packed as row * TrapColumnCount + col, so the click handler
+					// recovers the cell with / and % TrapColumnCount. Example: with 4 columns, row 2,
+					// col 3 gives 11, and 11 / 4 = 2, 11 % 4 = 3.
+					button.data = rowIdx * TrapColumnCount + colIdx;
 					button.AddValueChangedDelegate(OnTrapInstallButtonClicked);
 					trapInstallButtons[rowIdx, colIdx] = button;
 				}
@@ -181,13 +181,13 @@ public partial class BattleSceneController : SceneController {
 			Global.zoomInMainCameraFieldOfView = Global.mainCameraBattleZoomInFieldOfViews[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
 			Global.zoomOutMainCameraFieldOfView = Global.mainCameraBattleZoomOutFieldOfViews[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
 			
-			for (int rowIdx = 0; rowIdx < 6; rowIdx++) {
-				for (int colIdx = 0; colIdx < 4; colIdx++) {
+			for (int rowIdx = 0; rowIdx < TrapRowCount; rowIdx++) {
+				for (int colIdx = 0; colIdx < TrapColumnCount; colIdx++) {
 					UIButton button = ((GameObject)Instantiate(trapInstallButtonPrefab, Vector3.zero, Quaternion.identity)).GetComponent<UIButton>();
 					button.renderCamera = uiCamera;
 					button.transform.parent = fieldGrid.transform;
 					button.transform.localPosition = new Vector3(1.95f * colIdx - 3.0f, -1.95f * rowIdx + 4.45f, -1.0f);
-					button.data = rowIdx * 4 + colIdx;
+					button.data = rowIdx * TrapColumnCount + colIdx;
 					button.AddValueChangedDelegate(OnTrapInstallButtonClicked);
 					trapInstallButtons[rowIdx, colIdx] = button;
 				}
@@ -508,8 +508,8 @@ public partial class BattleSceneController : SceneController {
 		
 		UIButton _object = (UIButton)obj;
 		
-		int rowIdx = (int)_object.data / 4;
-		int colIdx = (int)_object.data % 4;
+		int rowIdx = (int)_object.data / TrapColumnCount;
+		int colIdx = (int)_object.data % TrapColumnCount;
 		
 		Debug.Log("col : " + colIdx.ToString() + " row : " + rowIdx.ToString());
 		
@@ -591,9 +591,9 @@ public partial class BattleSceneController : SceneController {
 		enemyInfoPicture.StopAnim();
 		enemyInfoPicture.PlayAnim(((Global.UnitTypes)type).ToString());
 		enemyCommentLabel.Text = Localize.textUnitCommentList[type];
-		// Difficulty 0 halves the shown HP. Hard multiplies HP by 1.35 and speed by 1.1, with both
-		// cut down to whole numbers. Example: HP 100 shows 50 on difficulty 0 and 135 on hard.
-		if ((int)Global.currentStageInfo.stageDifficultyType == 0) {
+		// Difficulty None halves the shown HP. Hard multiplies HP by 1.35 and speed by 1.1, with both
+		// cut down to whole numbers. Example: HP 100 shows 50 on None and 135 on hard.
+		if (Global.currentStageInfo.stageDifficultyType == Global.DifficultyTypes.None) {
 			enemyHpLabel.Text = ((int)(Global.unitHpRatings[type] * 0.5f)).ToString();
 			enemySpeedLabel.Text = Global.unitSpeedRatings[type].ToString();
 		} else if (Global.currentStageInfo.stageDifficultyType == Global.DifficultyTypes.Hard) {

@@ -145,7 +145,7 @@ public class SlotSceneController : SceneController {
 				achievementProgressSpriteTextes[i] = achievementProgressLabel;
 			}
 			
-			if (i != 21) {
+			if (i != (int)Global.AchievementTypes.CompleteAllMissions) {
 				PackedSprite goldIcon = ((GameObject) Instantiate(achievementGoldIconPrefab, Vector3.zero, Quaternion.identity)).GetComponent<PackedSprite>();
 				goldIcon.renderCamera = uiCamera;
 				goldIcon.transform.parent = uiElementContainer.transform;
