@@ -291,7 +291,7 @@ public partial class BattleSceneController : SceneController {
 							if (unitTypeInCurrentWave == Global.UnitTypes.Zombie || unitTypeInCurrentWave == Global.UnitTypes.Warrior || unitTypeInCurrentWave == Global.UnitTypes.Bomberman || unitTypeInCurrentWave == Global.UnitTypes.Tron || unitTypeInCurrentWave == Global.UnitTypes.Wizard ) {
 								// Random.Range with ints excludes 10, so about one unit in ten of
 								// these types is elite.
-								isElite = Random.Range(0, 10)==0 ? true : false;
+								isElite = Random.Range(0, 10)==0;
 							}
 							
 							if (unitTypeInCurrentWave == Global.UnitTypes.AirCarrier) {

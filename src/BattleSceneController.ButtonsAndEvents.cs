@@ -800,9 +800,7 @@ public partial class BattleSceneController : SceneController {
 		// InstantiateUnit has no case for this unit type, and then null is returned with nothing
 		// deployed.
 		if (entityController == null) {
-			GameObject go = null;
-			
-			go = InstantiateUnit(unitType, position, rotation);
+			GameObject go = InstantiateUnit(unitType, position, rotation);
 			
 			if (go != null) {
 				entityController = go.GetComponent<UnitController>();

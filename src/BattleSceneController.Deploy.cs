@@ -306,11 +306,9 @@ public partial class BattleSceneController : SceneController {
 		// 見つからなかったら
 		if ( fleshController == null ) {
 			// 新規追加
-			GameObject fleshObject = null;
-
 			// InstantiateFlesh picks the prefab. A null result leaves nothing deployed for this
 			// call.
-			fleshObject = InstantiateFlesh(fleshType, position, rotation);
+			GameObject fleshObject = InstantiateFlesh(fleshType, position, rotation);
 			
 			if ( fleshObject != null ) {
 				fleshController = fleshObject.GetComponent<FleshController>();

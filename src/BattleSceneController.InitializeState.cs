@@ -437,7 +437,7 @@ public partial class BattleSceneController : SceneController
 			for (int idx=0; idx<50; ++idx)
 			{
 				GameObject icon = (GameObject)Instantiate(miniMapUnitIconPrefab, Vector3.zero, Quaternion.identity);
-				(icon.GetComponent<PackedSprite>() as SpriteRoot).renderCamera = uiCamera;
+				icon.GetComponent<PackedSprite>().renderCamera = uiCamera;
 				icon.active = false;
 				miniMapUnitIconList.Add(icon);
 			}

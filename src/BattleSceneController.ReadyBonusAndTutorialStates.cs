@@ -316,10 +316,10 @@ public partial class BattleSceneController : SceneController
                 // A coin flip picks the side of the first launch. When targetCountAtOnce is above
                 // 1, a second clay of the same type comes from the other side after the interval.
                 // The left launchers use positive y, the right ones negative y.
-                isLeftFirst = (UnityEngine.Random.Range(0, 2) > 0) ? true : false;
+                isLeftFirst = UnityEngine.Random.Range(0, 2) > 0;
                 if (isLeftFirst)
                 {
-                    isHighShooter = (UnityEngine.Random.Range(0, 2) > 0) ? true : false;
+                    isHighShooter = UnityEngine.Random.Range(0, 2) > 0;
                     leftFlyingTargetShooters[isHighShooter ? 0 : 1].Shot(targetType, new Vector3(isHighShooter ? UnityEngine.Random.Range(-30, -25) : UnityEngine.Random.Range(-35, -30), (isHighShooter ? UnityEngine.Random.Range(15, 30) : 20), 0));
                     Global.soundManager.PlayFxSound(Global.soundManager.clayShotSound);
 
@@ -327,14 +327,14 @@ public partial class BattleSceneController : SceneController
                     {
                         yield return new WaitForSeconds(roundInfo.interval);
 
-                        isHighShooter = (UnityEngine.Random.Range(0, 2) > 0) ? true : false;
+                        isHighShooter = UnityEngine.Random.Range(0, 2) > 0;
                         rightFlyingTargetShooters[isHighShooter ? 0 : 1].Shot(targetType, new Vector3(isHighShooter ? UnityEngine.Random.Range(-30, -25) : UnityEngine.Random.Range(-35, -30), (isHighShooter ? UnityEngine.Random.Range(-30, -15) : -20), 0));
                         Global.soundManager.PlayFxSound(Global.soundManager.clayShotSound);
                     }
                 }
                 else
                 {
-                    isHighShooter = (UnityEngine.Random.Range(0, 2) > 0) ? true : false;
+                    isHighShooter = UnityEngine.Random.Range(0, 2) > 0;
                     rightFlyingTargetShooters[isHighShooter ? 0 : 1].Shot(targetType, new Vector3(isHighShooter ? UnityEngine.Random.Range(-30, -25) : UnityEngine.Random.Range(-35, -30), (isHighShooter ? UnityEngine.Random.Range(-30, -15) : -20), 0));
                     Global.soundManager.PlayFxSound(Global.soundManager.clayShotSound);
 
@@ -342,7 +342,7 @@ public partial class BattleSceneController : SceneController
                     {
                         yield return new WaitForSeconds(roundInfo.interval);
 
-                        isHighShooter = (UnityEngine.Random.Range(0, 2) > 0) ? true : false;
+                        isHighShooter = UnityEngine.Random.Range(0, 2) > 0;
                         leftFlyingTargetShooters[isHighShooter ? 0 : 1].Shot(targetType, new Vector3(isHighShooter ? UnityEngine.Random.Range(-30, -25) : UnityEngine.Random.Range(-35, -30), (isHighShooter ? UnityEngine.Random.Range(15, 30) : 20), 0));
                         Global.soundManager.PlayFxSound(Global.soundManager.clayShotSound);
                     }

@@ -102,9 +102,9 @@ public class SceneController : MonoBehaviour
 			if ( childTransform == parentTransform )
 				continue;
 				
-			childTransform.localPosition = new Vector3( childTransform.transform.localPosition.x * adjustValue,
-															childTransform.transform.localPosition.y * adjustValue,
-															childTransform.transform.localPosition.z );
+			childTransform.localPosition = new Vector3( childTransform.localPosition.x * adjustValue,
+															childTransform.localPosition.y * adjustValue,
+															childTransform.localPosition.z );
 			
 			AdjustLocalPositions( childTransform, adjustValue );
 		}

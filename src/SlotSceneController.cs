@@ -386,7 +386,7 @@ public class SlotSceneController : SceneController {
 					Global.haveTrapAmmoCounts[i] = PlayerPrefs.GetInt("have_trap_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_"  + string.Format("{0:D2}", Global.currentSlotIdx));
 				}
 				for (int i = 0; i < 2; ++i) {
-					Global.haveAssistances[i] = (PlayerPrefs.GetInt("have_assistance_" + string.Format("{0:D2}", i) + "_in_slot_"  + string.Format("{0:D2}", Global.currentSlotIdx)) == 0) ? false : true;
+					Global.haveAssistances[i] = (PlayerPrefs.GetInt("have_assistance_" + string.Format("{0:D2}", i) + "_in_slot_"  + string.Format("{0:D2}", Global.currentSlotIdx)) != 0);
 				}
 				Global.currentBaseHpLevel = PlayerPrefs.GetInt("base_hp_level_in_slot_"  + string.Format("{0:D2}", Global.currentSlotIdx));
 				Global.remainBaseHp = PlayerPrefs.GetFloat("remain_base_hp_in_slot_"  + string.Format("{0:D2}", Global.currentSlotIdx));

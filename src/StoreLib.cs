@@ -256,9 +256,7 @@ public class StoreLib : MonoBehaviour
             return 0;
         }
 
-        int ret = 0;
-        ret = inApp.CallStatic<int>("GetDPI", new object[] { });
-        return ret;
+        return inApp.CallStatic<int>("GetDPI", new object[] { });
     }
 
     public static void InitAd(string adID)
