@@ -526,7 +526,7 @@ public partial class BattleSceneController : SceneController {
 		iTween.Stop(multiHitBackground, true);
 		multiHitBackground.transform.localScale = new Vector3(1f, 1f, 1f);
 		iTween.PunchScale(multiHitBackground,
-			iTween.Hash("amount", new Vector3(WeaponMenuMoveTime, WeaponMenuMoveTime, 0f), "time", 0.5f)
+			iTween.Hash("amount", new Vector3(0.4f, 0.4f, 0f), "time", 0.5f)
 		);
 		iTween.FadeFrom(multiHitBackground, 
 			iTween.Hash("alpha", 0, "amount", 1, "includechildren", true, "delay", 0.5f, "time", 0.6f)
@@ -542,7 +542,7 @@ public partial class BattleSceneController : SceneController {
 		iTween.Stop(criticalHitBackground, true);
 		criticalHitBackground.transform.localScale = new Vector3(1f, 1f, 1f);
 		iTween.PunchScale(criticalHitBackground,
-			iTween.Hash("amount", new Vector3(WeaponMenuMoveTime, WeaponMenuMoveTime, 0f), "time", 0.5f)
+			iTween.Hash("amount", new Vector3(0.4f, 0.4f, 0f), "time", 0.5f)
 		);
 		iTween.FadeFrom(criticalHitBackground, 
 			iTween.Hash("alpha", 0, "amount", 1, "includechildren", true, "delay", 0.5f, "time", 0.6f)
@@ -589,7 +589,7 @@ public partial class BattleSceneController : SceneController {
 				comboCountLabels[currentComboMsgIdx].gameObject.transform.localPosition.y,
 				comboCountLabels[currentComboMsgIdx].gameObject.transform.localPosition.z
 			);
-		comboCountLabels[currentComboMsgIdx].transform.localScale = new Vector3(ComboWaitTime, ComboWaitTime, 1);
+		comboCountLabels[currentComboMsgIdx].transform.localScale = new Vector3(1.5f, 1.5f, 1);
 		comboCountLabels[currentComboMsgIdx].Text = comboCount.ToString();
 		iTween.MoveTo(comboCountLabels[currentComboMsgIdx].gameObject, iTween.Hash("x", initialComboCountLabelLocalPositionX, "islocal", true, "time", 0.1f));
 		// After 1.2 s the label collapses to zero height, hiding it unless a new combo restarts

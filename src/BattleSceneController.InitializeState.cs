@@ -640,7 +640,7 @@ public partial class BattleSceneController : SceneController
 	private void updateLeftTrapInformation()
 	{
 		// The shown odds are a random base from 0 to 20 plus a bonus by stage index. Below
-		// MaxTouchInputCount the bonus is 40, below 40 it is 30, below 60 it is 20, and below 80
+		// 20 the bonus is 40, below 40 it is 30, below 60 it is 20, and below 80
 		// it is 10. From 80 up, or in slot 1, there is no bonus and the hell comment is used. For
 		// example, a base of 12.5 at stage 45 shows 32.50%.
 		float survivingRatio = Random.Range (0f,20f);
@@ -648,7 +648,7 @@ public partial class BattleSceneController : SceneController
 		string comment = Localize.textBattleCommentsHell;
 		if(Global.currentSlotIdx != 1)
 		{
-			if (stageIdx < MaxTouchInputCount)
+			if (stageIdx < 20)
 			{
 				survivingRatio += 40f;
 				comment = Localize.textBattleCommentsUnknown;
