@@ -377,7 +377,7 @@ public class SceneController : MonoBehaviour
 
 	public virtual void OnAchievementsButtonClicked()
 	{
-		Debug.Log( "On Archievements Button Clicked" );
+		Debug.Log( "On Achievements Button Clicked" );
 	}
 	
 	public void OnLeaderboardButtonClicked()

@@ -88,7 +88,7 @@ public class SlotSceneController : SceneController {
 	// Exit Game
 		buttonExitGame.AddValueChangedDelegate(ExitGame);
 
-        // Check TutoiralPlayed and GiftPack
+        // Check is_tutorial_played and giftPack_flag
         if( PlayerPrefs.GetInt("is_tutorial_played",0) == 0 || PlayerPrefs.GetInt("giftPack_flag",0) == 1){
 		    giftButton.Hide(true);
         }
